@@ -117,10 +117,14 @@ namespace autobakup
         }
 
         /// <summary>
-        /// Starting the timer runs the whole job, one step per tick. Nothing waits here.
+        /// Starting the timer runs the whole job, one step per tick. Nothing waits here. The job
+        /// takes the settings as they are now, so a change saved in the Config dialog is used.
         /// </summary>
         private void btnbk_Click(object sender, EventArgs e)
         {
+            m_sPath = Program.m_sPath;
+            m_sCopyPath = Program.m_sCopyPath;
+            m_sFileName = Program.m_sCompanyName;
             this.sBackupPath = m_sPath + @"\" + m_sFileName + @"_" + m_sBackupTime + @".bak";
             this.sCopyPath = m_sCopyPath + @"\" + m_sFileName + @"_" + m_sBackupTime + ".bak";
             timer1.Start();
@@ -238,8 +242,7 @@ namespace autobakup
         }
 
         /// <summary>
-        /// Returns true when no copy path is set. It also returns true when the copy itself fails,
-        /// and only adds a message.
+        /// Returns true when no copy path is set or the copy is made, false when the copy fails.
         /// </summary>
         private bool DoCopyFile()
         {
@@ -258,11 +261,6 @@ namespace autobakup
                     timer1.Stop();
                     return false;
                 }
-                
-                // A folder that was just created is still reported as missing, and the copy is
-                // skipped on this run.
-                m_sResponse = m_sResponse + "\r\n Cannot found '" + Program.m_sCopyPath + "'. Please check device ";
-                return false;
             }
 
 
@@ -285,7 +283,7 @@ namespace autobakup
             catch (Exception)
             {
                 m_sResponse += "\r\n Copy failed, from '" + sSource + " to " + Program.m_sCopyPath;
-                return true;
+                return false;
             }
 
             return true;

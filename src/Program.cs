@@ -32,17 +32,13 @@ namespace autobakup
         {
             if(args.Length > 0)
             {
-                // IndexOf must be greater than zero, so an argument that starts with "auto" (index
-                // 0) does not turn on unattended mode; only one with text before "auto" does.
-                if(args[0].IndexOf("auto") > 0)
+                // Any argument holding "auto", "auto" and "/auto" alike, turns on unattended mode.
+                if(args[0].IndexOf("auto") >= 0)
                 {
                     Program.m_bAuto = true;
                 }
             }
             GetSettings();
-            // Rebuilt after GetSettings because the field initializer ran with the default
-            // "localhost"; without this the registry server would be ignored.
-            Program.m_sDataSource = ";data source=" + Program.m_sServer + ";";
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             Application.Run(new Form1());
@@ -78,6 +74,7 @@ namespace autobakup
                 Program.m_sDays = Convert.ToString(Registry.GetValue("HKEY_LOCAL_MACHINE\\Software\\CYVANO\\AUTOBACKUP\\", "days", ""));
 
                 Program.m_sServer = Program.m_sServer.Trim();
+                Program.m_sDataSource = ";data source=" + Program.m_sServer + ";";
             }
             else
             {
