@@ -119,6 +119,18 @@ namespace autobakup.Tests
         }
 
         /// <summary>
+        /// Clicks the button and waits for the MessageBox that the click shows, which it closes.
+        /// </summary>
+        protected static IEnumerable<bool> ClickForBox(Form form, string button, Action<string> box)
+        {
+            Click(form, button);
+            string text;
+            while ((text = TakeBox()) == null)
+                yield return false;
+            box(text);
+        }
+
+        /// <summary>
         /// The text of the open MessageBox, which this closes; null while none is open.
         /// </summary>
         protected static string TakeBox()

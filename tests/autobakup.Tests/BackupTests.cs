@@ -73,11 +73,8 @@ namespace autobakup.Tests
                 shown.Add(Field<TextBox>(config, fields[i]).Text);
                 Field<TextBox>(config, fields[i]).Text = values[i];
             }
-            Click(config, "btnsave");
-            string text;
-            while ((text = TakeBox()) == null)
-                yield return false;
-            box(text);
+            foreach (bool step in ClickForBox(config, "btnsave", box))
+                yield return step;
             Click(config, "btnclose");
             while (Open<Formconfig>() != null)
                 yield return false;

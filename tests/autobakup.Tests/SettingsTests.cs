@@ -38,24 +38,20 @@ namespace autobakup.Tests
         [Fact]
         public void DaysAboveSixAreRefusedAndNothingIsSaved()
         {
-            string box = null, days = null;
-            Run(() => new Formconfig(), form => Refuse(form, b => box = b, d => days = d));
+            string box = null;
+            Formconfig config = null;
+            Run(() => config = new Formconfig(), form => Refuse(form, b => box = b));
 
             Assert.Equal("Err: Max Days Is 6", box);
-            Assert.Equal("6", days);
+            Assert.Equal("6", Field<TextBox>(config, "txtdays").Text);
             Assert.Null(Registry.LocalMachine.OpenSubKey(Key));
         }
 
-        private static IEnumerable<bool> Refuse(Form form, Action<string> box, Action<string> days)
+        private static IEnumerable<bool> Refuse(Form form, Action<string> box)
         {
             Field<TextBox>(form, "txtdays").Text = "7";
-            Click(form, "btntest");
-            string text;
-            while ((text = TakeBox()) == null)
-                yield return false;
-            box(text);
-            yield return false;
-            days(Field<TextBox>(form, "txtdays").Text);
+            foreach (bool step in ClickForBox(form, "btntest", box))
+                yield return step;
         }
 
         [Fact]
@@ -75,11 +71,8 @@ namespace autobakup.Tests
             Field<TextBox>(form, "txtuser").Text = "sa";
             Field<TextBox>(form, "txtpass").Text = pass;
             Field<TextBox>(form, "txtcompany").Text = "DB";
-            Click(form, "btntest");
-            string text;
-            while ((text = TakeBox()) == null)
-                yield return false;
-            box(text);
+            foreach (bool step in ClickForBox(form, "btntest", box))
+                yield return step;
         }
     }
 }
