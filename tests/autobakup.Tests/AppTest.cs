@@ -61,7 +61,8 @@ namespace autobakup.Tests
         /// <summary>
         /// Runs the form's message loop on its own thread. The script goes one step each tick of a
         /// WinForms timer (yield to wait); Click posts its click, so that a dialog it opens leaves the
-        /// script running. The form is closed once the script has ended and no click is still running.
+        /// script running. Once the script has ended or failed, the other open forms are closed, then
+        /// the form itself when no click is still running.
         /// </summary>
         protected static void Run(Func<Form> make, Func<Form, IEnumerable<bool>> script)
         {
@@ -76,19 +77,22 @@ namespace autobakup.Tests
                 {
                     try
                     {
-                        if (DateTime.Now > deadline)
+                        if (error == null && DateTime.Now > deadline)
                             throw new TimeoutException("the script did not end in time");
-                        if (steps.MoveNext() || m_iClicking > 0)
+                        if (error == null && steps.MoveNext())
                             return;
-                        timer.Stop();
-                        form.Close();
                     }
                     catch (Exception ex)
                     {
                         error = ex;
-                        timer.Stop();
-                        Application.Exit();
                     }
+                    Form[] others = Application.OpenForms.Cast<Form>().Where(f => f != form && f.Visible).ToArray();
+                    foreach (Form other in others)
+                        other.Close();
+                    if (m_iClicking > 0 || others.Length > 0)
+                        return;
+                    timer.Stop();
+                    form.Close();
                 };
                 timer.Start();
                 Application.Run(form);

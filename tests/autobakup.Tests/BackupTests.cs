@@ -106,7 +106,7 @@ namespace autobakup.Tests
             while (Field<int>(form, "iTimer3") <= 25 && !output.Text.Contains("Backup Failed"))
             {
                 string shown = TakeBox();
-                if (shown != null)
+                if (shown != null && box != null)
                     box(shown);
                 yield return false;
             }
@@ -121,7 +121,10 @@ namespace autobakup.Tests
 
             Process app = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "autobakup.exe") + "\" auto") { UseShellExecute = false });
 
-            Assert.True(app.WaitForExit(90000), "the unattended run did not close itself");
+            bool closed = app.WaitForExit(90000);
+            if (!closed)
+                app.Kill();
+            Assert.True(closed, "the unattended run did not close itself");
             string backup = Directory.GetFiles(save).Single();
             Assert.Matches(Name, Path.GetFileName(backup));
             Assert.Equal("data of DB", File.ReadAllText(Path.Combine(copy, Path.GetFileName(backup))));
