@@ -20,6 +20,7 @@ namespace autobakup.Tests
     public abstract class AppTest
     {
         protected const string Key = "Software\\CYVANO\\AUTOBACKUP";
+        protected static readonly string[] Names = { "db_server", "db_user", "db_pass", "db_catalog", "file_path", "device_path", "days" };
         protected static readonly string Root = Path.Combine(Path.GetTempPath(), "autobakup-tests-" + Guid.NewGuid().ToString("N"));
         protected readonly string Dir = Path.Combine(Root, Guid.NewGuid().ToString("N"));
 
@@ -49,10 +50,9 @@ namespace autobakup.Tests
         {
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(Key))
             {
-                string[] names = { "db_server", "db_user", "db_pass", "db_catalog", "file_path", "device_path", "days" };
                 string[] values = { server, user, pass, db, path, copy, days };
-                for (int i = 0; i < names.Length; i++)
-                    key.SetValue(names[i], values[i]);
+                for (int i = 0; i < Names.Length; i++)
+                    key.SetValue(Names[i], values[i]);
                 key.Flush();
             }
             Program.GetSettings();

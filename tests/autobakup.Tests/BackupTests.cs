@@ -51,8 +51,7 @@ namespace autobakup.Tests
             Assert.Equal(new[] { "nohost", "", "", Path.Combine(Dir, "old"), "1", "Other", "" }, shown);
             Assert.Equal(new[] { "Settings are saved" }, boxes);
             RegistryKey key = Registry.LocalMachine.OpenSubKey(Key);
-            Assert.Equal(new[] { "localhost", "sa", "Secret1", "DB", save, copy, "2" },
-                new[] { "db_server", "db_user", "db_pass", "db_catalog", "file_path", "device_path", "days" }.Select(n => key.GetValue(n)));
+            Assert.Equal(new[] { "localhost", "sa", "Secret1", "DB", save, copy, "2" }, Names.Select(n => key.GetValue(n)));
             string backup = Directory.GetFiles(save).Single();
             Assert.Matches(Name, Path.GetFileName(backup));
             Assert.Equal("data of DB", File.ReadAllText(backup));
