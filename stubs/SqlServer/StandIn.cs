@@ -29,7 +29,10 @@ namespace SqlServerStandIn
                 else if (m_sDataFolder == null)
                     m_sDataFolder = args[i];
                 else
-                    m_oLogins[args[i].Substring(0, args[i].IndexOf(':'))] = args[i].Substring(args[i].IndexOf(':') + 1);
+                {
+                    string[] login = args[i].Split(new[] { ':' }, 2);
+                    m_oLogins[login[0]] = login[1];
+                }
             }
             if (m_sDataFolder == null)
             {
