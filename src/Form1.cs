@@ -20,8 +20,8 @@ namespace autobakup
         }
 
         /// <summary>
-        /// The backup file name is fixed once, when the form loads. A manual Backup click after
-        /// that reuses the same timestamp.
+        /// The backup file name is fixed when the form loads, and again by each Backup click that
+        /// starts a job.
         /// </summary>
         private void Form1_Load(object sender, EventArgs e)
         {
@@ -50,12 +50,13 @@ namespace autobakup
         private bool DoDeleteFiles()
         {
             string sPath = Program.m_sPath;
-            // For a remote server the drive path becomes an admin share. Example: D:\bak on server
-            // S becomes \\S\D$\bak.
-            if (Program.m_sServer != "" && Program.m_sServer.ToLower() != "localhost")
+            // For a remote server the drive path becomes an admin share on its machine. Example:
+            // D:\bak on server S or S\INSTANCE becomes \\S\D$\bak.
+            string sServer = Program.m_sServer.Split('\\')[0];
+            if (sServer != "" && sServer.ToLower() != "localhost")
             {
                 sPath = sPath.Replace(":", @"$");
-                sPath = @"\\" + Program.m_sServer + @"\" + sPath;
+                sPath = @"\\" + sServer + @"\" + sPath;
             }
 
             try
@@ -125,6 +126,14 @@ namespace autobakup
             m_sPath = Program.m_sPath;
             m_sCopyPath = Program.m_sCopyPath;
             m_sFileName = Program.m_sCompanyName;
+            // A click while no job runs starts a new job, with its own timestamp, from its first
+            // step.
+            if (!timer1.Enabled)
+            {
+                m_sBackupTime = DateTime.Now.ToString("dd_MM_yyyy_HH_mm_ss");
+                this.iTimer = this.iTimer2 = this.iTimer3 = 0;
+                m_bCopyOk = true;
+            }
             this.sBackupPath = m_sPath + @"\" + m_sFileName + @"_" + m_sBackupTime + @".bak";
             this.sCopyPath = m_sCopyPath + @"\" + m_sFileName + @"_" + m_sBackupTime + ".bak";
             timer1.Start();
@@ -136,10 +145,11 @@ namespace autobakup
             // The Save In folder is created only when the server is local. A remote folder must
             // already exist.
             string sPath = Program.m_sPath;
-            if (Program.m_sServer != "" && Program.m_sServer.ToLower() != "localhost")
+            string sServer = Program.m_sServer.Split('\\')[0];
+            if (sServer != "" && sServer.ToLower() != "localhost")
             {
                 sPath = sPath.Replace(":", @"$");
-                sPath = @"\\" + Program.m_sServer + @"\" + sPath;
+                sPath = @"\\" + sServer + @"\" + sPath;
             }
             else
             {
@@ -187,7 +197,10 @@ namespace autobakup
                 }catch (Exception ex)
                 {
                     timer1.Stop();
-                    MessageBox.Show("DEBUG:\r\nsc=" + sc + "\r\nconn=" + myConn.ConnectionString);
+                    // The connection string is shown without its password.
+                    System.Data.SqlClient.SqlConnectionStringBuilder conn = new System.Data.SqlClient.SqlConnectionStringBuilder(myConn.ConnectionString);
+                    conn.Remove("Password");
+                    MessageBox.Show("DEBUG:\r\nsc=" + sc + "\r\nconn=" + conn.ConnectionString);
                     m_sResponse += ex.ToString();
                     myConn.Close();
 
@@ -267,12 +280,13 @@ namespace autobakup
             string sSource = this.sBackupPath;
             // This uses IndexOf, unlike the other paths, so any server name that contains
             // "localhost" is treated as local.
-            if (Program.m_sServer != "" && Program.m_sServer.ToLower().IndexOf("localhost") < 0)
+            string sServer = Program.m_sServer.Split('\\')[0];
+            if (sServer != "" && sServer.ToLower().IndexOf("localhost") < 0)
             {
                
                 sSource = sSource.Replace(":", "$");
 
-                sSource = @"\\" + Program.m_sServer + @"\" + sSource;
+                sSource = @"\\" + sServer + @"\" + sSource;
 
             }
             try
@@ -325,7 +339,7 @@ namespace autobakup
             this.iTimer2++;
             if (this.iTimer2 == 1)
             {
-                m_sResponse += "Start Backup:  " + System.DateTime.Now.ToString("dd-MM-yyyy H:ss") + " ";
+                m_sResponse += "Start Backup:  " + System.DateTime.Now.ToString("dd-MM-yyyy H:mm:ss") + " ";
                 rchtxt.Text = m_sResponse;
                 return;
             }
@@ -422,6 +436,8 @@ namespace autobakup
                     this.Close();
                 }
             }
+            // The job has ended, so the timer stops.
+            timer1.Stop();
         }
     }
 }

@@ -31,14 +31,14 @@ namespace autobakup
 
         private void btntest_Click(object sender, EventArgs e)
         {
-            // An empty days field becomes 1 before parsing. Any other text that is not a whole
-            // number makes int.Parse throw.
+            // An empty days field becomes 1 before parsing.
             if (txtdays.Text == "")
                 txtdays.Text = "1";
 
-            // Days above 6 are refused and the field is reset to 6. Nothing is saved and no
-            // connection is tried.
-            if (int.Parse(txtdays.Text) > 6)
+            // Days above 6, or text that is not a whole number, are refused and the field is reset
+            // to 6. Nothing is saved and no connection is tried.
+            int iDays;
+            if (!int.TryParse(txtdays.Text, out iDays) || iDays > 6)
             {
                 MessageBox.Show("Err: Max Days Is 6");
                 txtdays.Text = "6";

@@ -53,8 +53,10 @@ namespace autobakup
         {
             // When the key exists, each missing value reads as an empty string and overwrites its
             // default, so absent "days" gives "" rather than "3".
-            if (Registry.LocalMachine.OpenSubKey("Software\\CYVANO\\AUTOBACKUP", false) != null)
+            RegistryKey oKey = Registry.LocalMachine.OpenSubKey("Software\\CYVANO\\AUTOBACKUP", false);
+            if (oKey != null)
             {
+                oKey.Close();
                 Program.m_sServer = Convert.ToString(Registry.GetValue("HKEY_LOCAL_MACHINE\\Software\\CYVANO\\AUTOBACKUP\\", "db_server", ""));
                 Program.m_sUser = Convert.ToString(Registry.GetValue("HKEY_LOCAL_MACHINE\\Software\\CYVANO\\AUTOBACKUP\\", "db_user", ""));
                 Program.m_sPass = Convert.ToString(Registry.GetValue("HKEY_LOCAL_MACHINE\\Software\\CYVANO\\AUTOBACKUP\\", "db_pass", ""));
@@ -80,7 +82,7 @@ namespace autobakup
             {
                 // A missing key is only created, without values, so this run keeps the built-in
                 // defaults.
-                Registry.LocalMachine.CreateSubKey("Software\\CYVANO\\AUTOBACKUP");
+                Registry.LocalMachine.CreateSubKey("Software\\CYVANO\\AUTOBACKUP").Close();
             }
         }
 
@@ -92,10 +94,10 @@ namespace autobakup
             procStartInfo.UseShellExecute = false;
             procStartInfo.WorkingDirectory = @"C:\";
             
-            var proc = System.Diagnostics.Process.Start(procStartInfo);
             // Returns after the timeout in milliseconds even if the command is still running; the
             // process is not stopped and its exit code is not checked.
-            proc.WaitForExit(timeout);
+            using (var proc = System.Diagnostics.Process.Start(procStartInfo))
+                proc.WaitForExit(timeout);
         }
 
         #endregion

@@ -114,7 +114,7 @@ namespace autobakup.Tests
         protected static void Click(Form form, string button)
         {
             Button b = Field<Button>(form, button);
-            form.BeginInvoke((Action)(() => { m_iClicking++; b.PerformClick(); m_iClicking--; }));
+            form.BeginInvoke((Action)(() => { m_iClicking++; try { b.PerformClick(); } finally { m_iClicking--; } }));
         }
 
         protected static T Open<T>() where T : Form

@@ -24,18 +24,25 @@ namespace autobakup.Tests
                 // Mono on Linux gives a file's last write time as its creation time.
                 File.SetLastWriteTime(Path.Combine(save, age + ".bak"), DateTime.Now.AddDays(-age));
             }
-            Settings("localhost", "sa", "Secret1", "DB", save, copy, "3");
+            // A named instance on this machine, at a fixed port.
+            Settings(@"localhost\SQLEXPRESS,1433", "sa", "Secret1", "DB", save, copy, "3");
             string text = null;
+            bool ticking = true;
 
-            Run(() => new Form1(), form => Backup(form, t => text = t));
+            // The second click, once the first job has ended, runs the job again.
+            Run(() => new Form1(), form => Backup(form, t => text = t).Concat(Backup(form, t => ticking = Field<Timer>(form, "timer1").Enabled)));
 
             Assert.Matches(@"Delete File .*5\.bak\.+ Done\s+Cleanup old backup, Please Wait \.+ Done\s+Start Backup: .*\.+ Done\s+Start Copy File To .*\.+ Done", text);
+            Assert.False(ticking, "the timer goes on after the job");
             string[] kept = Directory.GetFiles(save).Select(Path.GetFileName).OrderBy(f => f).ToArray();
             Assert.Equal("3.bak", kept[0]);
-            Assert.Matches(Name, kept[1]);
-            Assert.Equal(2, kept.Length);
-            Assert.Equal("data of DB", File.ReadAllText(Path.Combine(save, kept[1])));
-            Assert.Equal("data of DB", File.ReadAllText(Path.Combine(copy, kept[1])));
+            Assert.Equal(3, kept.Length);
+            foreach (string backup in kept.Skip(1))
+            {
+                Assert.Matches(Name, backup);
+                Assert.Equal("data of DB", File.ReadAllText(Path.Combine(save, backup)));
+                Assert.Equal("data of DB", File.ReadAllText(Path.Combine(copy, backup)));
+            }
         }
 
         [Fact]
@@ -90,6 +97,7 @@ namespace autobakup.Tests
             Run(() => new Form1(), form => Backup(form, t => text = t, b => box = b));
 
             Assert.StartsWith("DEBUG:", box);
+            Assert.DoesNotContain("Secret1", box);
             Assert.EndsWith("Backup Failed", text.TrimEnd());
             Assert.Empty(Directory.GetFiles(Path.Combine(Dir, "save")));
         }
@@ -101,6 +109,7 @@ namespace autobakup.Tests
         private static IEnumerable<bool> Backup(Form form, Action<string> text, Action<string> box = null)
         {
             Click(form, "btnbk");
+            yield return false;
             RichTextBox output = Field<RichTextBox>(form, "rchtxt");
             while (Field<int>(form, "iTimer3") <= 25 && !output.Text.Contains("Backup Failed"))
             {

@@ -36,20 +36,23 @@ namespace autobakup.Tests
         }
 
         [Fact]
-        public void DaysAboveSixAreRefusedAndNothingIsSaved()
+        public void DaysAboveSixOrNotANumberAreRefusedAndNothingIsSaved()
         {
-            string box = null;
-            Formconfig config = null;
-            Run(() => config = new Formconfig(), form => Refuse(form, b => box = b));
+            foreach (string days in new[] { "7", "x" })
+            {
+                string box = null;
+                Formconfig config = null;
+                Run(() => config = new Formconfig(), form => Refuse(form, days, b => box = b));
 
-            Assert.Equal("Err: Max Days Is 6", box);
-            Assert.Equal("6", Field<TextBox>(config, "txtdays").Text);
-            Assert.Null(Registry.LocalMachine.OpenSubKey(Key));
+                Assert.Equal("Err: Max Days Is 6", box);
+                Assert.Equal("6", Field<TextBox>(config, "txtdays").Text);
+                Assert.Null(Registry.LocalMachine.OpenSubKey(Key));
+            }
         }
 
-        private static IEnumerable<bool> Refuse(Form form, Action<string> box)
+        private static IEnumerable<bool> Refuse(Form form, string days, Action<string> box)
         {
-            Field<TextBox>(form, "txtdays").Text = "7";
+            Field<TextBox>(form, "txtdays").Text = days;
             foreach (bool step in ClickForBox(form, "btntest", box))
                 yield return step;
         }
