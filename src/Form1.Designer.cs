@@ -119,8 +119,8 @@ namespace autobakup
         private System.Data.SqlClient.SqlConnection myConn;
         private System.Data.SqlClient.SqlCommand myCommand;
         private int iTimer = 0;
-        private int iTimer2 = 0;
-        private int iTimer3 = 0;
+        private int iBackupTimer = 0;
+        private int iCopyTimer = 0;
         private bool m_bCopyOk = true;
     }
 }

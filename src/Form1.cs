@@ -131,7 +131,7 @@ namespace autobakup
             if (!timer1.Enabled)
             {
                 m_sBackupTime = DateTime.Now.ToString("dd_MM_yyyy_HH_mm_ss");
-                this.iTimer = this.iTimer2 = this.iTimer3 = 0;
+                this.iTimer = this.iBackupTimer = this.iCopyTimer = 0;
                 m_bCopyOk = true;
             }
             this.sBackupPath = m_sPath + @"\" + m_sFileName + @"_" + m_sBackupTime + @".bak";
@@ -336,8 +336,8 @@ namespace autobakup
                 return;
             }
 
-            this.iTimer2++;
-            if (this.iTimer2 == 1)
+            this.iBackupTimer++;
+            if (this.iBackupTimer == 1)
             {
                 m_sResponse += "Start Backup:  " + System.DateTime.Now.ToString("dd-MM-yyyy H:mm:ss") + " ";
                 rchtxt.Text = m_sResponse;
@@ -345,7 +345,7 @@ namespace autobakup
             }
             // The backup runs inside this single tick, so the window is blocked until the backup
             // finishes.
-            if (this.iTimer2 == 2 && !this.DoBackUp())
+            if (this.iBackupTimer == 2 && !this.DoBackUp())
             {
                 m_sResponse += "Backup Failed \r\n";
                 rchtxt.Text = m_sResponse;
@@ -354,14 +354,14 @@ namespace autobakup
 
             }
             //break up into smaller time fraction, so wont be frozen
-            if (this.iTimer2 < 25)
+            if (this.iBackupTimer < 25)
             {
                 System.Threading.Thread.Sleep(1);
                 m_sResponse += ".";
                 return;
                 
             }
-            if (this.iTimer2 == 25)
+            if (this.iBackupTimer == 25)
             {
                 m_sResponse += " Done \r\n ";
                 rchtxt.Text = m_sResponse;
@@ -372,30 +372,30 @@ namespace autobakup
             //Start Copy to local
             if (Program.m_sCopyPath != "")
             {
-                this.iTimer3++;
+                this.iCopyTimer++;
 
-                if (this.iTimer3 == 1)
+                if (this.iCopyTimer == 1)
                 {
                     m_sResponse += "Start Copy File To  " + Program.m_sCopyPath;
                     rchtxt.Text = m_sResponse;
                     return;
                 }
                 //break files copy into smaller time fraction
-                if (this.iTimer3 == 2 && !this.DoCopyFile())
+                if (this.iCopyTimer == 2 && !this.DoCopyFile())
                 {
                     m_sResponse += "Error, Unable to copy \r\n";
                     rchtxt.Text = m_sResponse;
                     m_bCopyOk = false;
                     return;
                 }
-                if (this.iTimer3 < 25 && m_bCopyOk)
+                if (this.iCopyTimer < 25 && m_bCopyOk)
                 {
                     System.Threading.Thread.Sleep(1);
                     m_sResponse += ".";
                     return;
 
                 }
-                if (this.iTimer3 == 25 && m_bCopyOk)
+                if (this.iCopyTimer == 25 && m_bCopyOk)
                 {
                     m_sResponse += " Done \r\n ";
                     rchtxt.Text = m_sResponse;
@@ -407,7 +407,7 @@ namespace autobakup
 
                     // The close notice is shown on one tick. The next tick sleeps for 10 seconds,
                     // then stops the timer and closes the form.
-                    if (this.iTimer3 == 26 || ((!m_bCopyOk) && this.iTimer3 == 3))
+                    if (this.iCopyTimer == 26 || ((!m_bCopyOk) && this.iCopyTimer == 3))
                     {
                         m_sResponse += "This Window Will Close In 10 seconds \r\n";
                         rchtxt.Text = m_sResponse;
@@ -425,7 +425,7 @@ namespace autobakup
                 if (Program.m_bAuto)
                 {
 
-                    if (this.iTimer2 == 26)
+                    if (this.iBackupTimer == 26)
                     {
                         m_sResponse += "This Window Will Close In 10 seconds \r\n";
                         rchtxt.Text = m_sResponse;

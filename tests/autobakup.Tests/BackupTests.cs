@@ -111,7 +111,7 @@ namespace autobakup.Tests
             Click(form, "btnbk");
             yield return false;
             RichTextBox output = Field<RichTextBox>(form, "rchtxt");
-            while (Field<int>(form, "iTimer3") <= 25 && !output.Text.Contains("Backup Failed"))
+            while (Field<int>(form, "iCopyTimer") <= 25 && !output.Text.Contains("Backup Failed"))
             {
                 string shown = TakeBox();
                 if (shown != null && box != null)
