@@ -32,10 +32,9 @@ namespace autobakup
                 return;
 
 
-            DateTime dt = DateTime.Now;
             // Example: 5 March 2024 at 14:07:09 gives the stamp 05_03_2024_14_07_09, so each file
             // name carries its own second.
-            m_sBackupTime = dt.ToString("dd_MM_yyyy_HH_mm_ss");
+            m_sBackupTime = DateTime.Now.ToString("dd_MM_yyyy_HH_mm_ss");
 
             this.sBackupPath = m_sPath + @"\" + m_sFileName + @"_" + m_sBackupTime + @".bak";
             this.sCopyPath = m_sCopyPath + @"\" + m_sFileName + @"_" + m_sBackupTime + ".bak";
