@@ -20,24 +20,15 @@ namespace autobakup
         }
 
         /// <summary>
-        /// The backup file name is fixed when the form loads, and again by each Backup click that
-        /// starts a job.
+        /// The backup file name is fixed by each Backup click that starts a job.
         /// </summary>
         private void Form1_Load(object sender, EventArgs e)
         {
             this.Text = " PRINOZO Ltd - ADB - SQL 2005 && 2008 ";
-            // With no database name configured, no paths are built and an automatic run does not
-            // start.
+            // With no database name configured, an automatic run does not start.
             if (Program.m_sCompanyName == "")
                 return;
 
-
-            // Example: 5 March 2024 at 14:07:09 gives the stamp 05_03_2024_14_07_09, so each file
-            // name carries its own second.
-            m_sBackupTime = DateTime.Now.ToString("dd_MM_yyyy_HH_mm_ss");
-
-            this.sBackupPath = m_sPath + @"\" + m_sFileName + @"_" + m_sBackupTime + @".bak";
-            this.sCopyPath = m_sCopyPath + @"\" + m_sFileName + @"_" + m_sBackupTime + ".bak";
             if (Program.m_bAuto)
                 btnbk_Click(null, null);
         }
@@ -129,6 +120,8 @@ namespace autobakup
             // step.
             if (!timer1.Enabled)
             {
+                // Example: 5 March 2024 at 14:07:09 gives the stamp 05_03_2024_14_07_09, so each
+                // file name carries its own second.
                 m_sBackupTime = DateTime.Now.ToString("dd_MM_yyyy_HH_mm_ss");
                 this.iTimer = this.iBackupTimer = this.iCopyTimer = 0;
                 m_bCopyOk = true;
